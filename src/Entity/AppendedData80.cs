@@ -126,8 +126,8 @@ namespace IEXplorer.Entity
                     {
                         app._PasswordModify = false;
                     }
-                    app._SerialNumber = System.Text.Encoding.Default.GetString(br.ReadBytes(16));      // 16
-                    app._AdminPassword = System.Text.Encoding.Default.GetString(br.ReadBytes(20));      // 20
+                    app._SerialNumber = System.Text.Encoding.Default.GetString(br.ReadBytes(16)).Replace("\0", "");      // 16
+                    app._AdminPassword = System.Text.Encoding.Default.GetString(br.ReadBytes(20)).Replace("\0", "");      // 20
                     br.Close();
                 }
             }
