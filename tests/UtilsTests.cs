@@ -102,8 +102,9 @@ namespace IEXplorer.Tests
             string host = Utils.getHostIP();
             Assert.Contains(host, own);
             string segment = host.Substring(0, host.LastIndexOf('.') + 1);
-            Assert.StartsWith(segment, Utils.getHostIP(segment + "250"));
-            Assert.Contains(Utils.getHostIP(segment + "250"), own);
+            string inSegment = Utils.getHostIP(segment + "250");
+            Assert.StartsWith(segment, inSegment);
+            Assert.Contains(inSegment, own);
 
             Assert.True(Utils.Ping("127.0.0.1"));
             // A label longer than DNS allows cannot resolve, and no query leaves the machine.
