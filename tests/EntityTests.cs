@@ -42,6 +42,7 @@ namespace IEXplorer.Tests
             Assert.True(data.PasswordModify);
             Assert.Equal("SN0001", data.SerialNumber);
             Assert.Equal("secret", data.AdminPassword);
+            Assert.Contains("[AppendedData80] DeviceName:IES-Switch", back.printContent());
         }
 
         [Fact]

@@ -50,7 +50,7 @@ namespace IEXplorer.Entity
             sb.Append(",PasswordModify:" + this._PasswordModify);
             sb.Append(",SerialNumber:" + this._SerialNumber);
             sb.Append(",AdminPassword:" + (String.IsNullOrEmpty(this._AdminPassword) ? "" : "********"));
-            sb.Append(",fromWichNetCard:" + this._fromWichNetCard.ToString());
+            sb.Append(",fromWichNetCard:" + this._fromWichNetCard);
             return sb.ToString();
         }
 
