@@ -285,52 +285,53 @@ namespace IEXplorer
             {
                 int maxColumn = 0;
                 DataTable dt = new DataTable();
-                StreamReader sr = new StreamReader(tmpFilePath, Encoding.Default);
-
-                String line;
-                if (!String.IsNullOrEmpty(line = sr.ReadLine()))
+                using (StreamReader sr = new StreamReader(tmpFilePath, Encoding.Default))
                 {
-                    byte[] base64ByteArray = System.Convert.FromBase64String(line);
-                    string decodingLine = System.Text.Encoding.UTF8.GetString(base64ByteArray);
-
-                    // Splitting is on "\r\n" only, so LF-only content stays as one row. A trailing
-                    // CRLF adds a final row holding one empty field.
-                    string[] getLines = decodingLine.Split(new string[] { "\r\n" }, StringSplitOptions.None);
-                    foreach (string item in getLines)
+                    String line;
+                    if (!String.IsNullOrEmpty(line = sr.ReadLine()))
                     {
-                        // Plain comma split with no quote handling, so a quoted field that
-                        // contains commas is split across columns.
-                        string[] vals = item.Split(',');
-                        if (vals.Length > maxColumn)
+                        byte[] base64ByteArray = System.Convert.FromBase64String(line);
+                        string decodingLine = System.Text.Encoding.UTF8.GetString(base64ByteArray);
+
+                        // Splitting is on "\r\n" only, so LF-only content stays as one row. A trailing
+                        // CRLF adds a final row holding one empty field.
+                        string[] getLines = decodingLine.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+                        foreach (string item in getLines)
                         {
-                            int columnIndex = 0;
-                            // Columns are named "1", "2", and so on. They are added whenever a
-                            // wider row appears, so rows added before that have DBNull in the new
-                            // columns, not "".
-                            for (; maxColumn < vals.Length; maxColumn++)
+                            // Plain comma split with no quote handling, so a quoted field that
+                            // contains commas is split across columns.
+                            string[] vals = item.Split(',');
+                            if (vals.Length > maxColumn)
                             {
-                                columnIndex = maxColumn + 1;
-                                DataColumn dc = new DataColumn(columnIndex.ToString());
-                                dt.Columns.Add(dc);
+                                int columnIndex = 0;
+                                // Columns are named "1", "2", and so on. They are added whenever a
+                                // wider row appears, so rows added before that have DBNull in the new
+                                // columns, not "".
+                                for (; maxColumn < vals.Length; maxColumn++)
+                                {
+                                    columnIndex = maxColumn + 1;
+                                    DataColumn dc = new DataColumn(columnIndex.ToString());
+                                    dt.Columns.Add(dc);
+                                }
+                                maxColumn = vals.Length;
                             }
-                            maxColumn = vals.Length;
-                        }
-                        DataRow dr = dt.NewRow();
-                        for (int j = 0; j < maxColumn; j++)
-                        {
-                            if (j >= vals.Length)
+                            DataRow dr = dt.NewRow();
+                            for (int j = 0; j < maxColumn; j++)
                             {
-                                // Rows shorter than the current column count are padded with empty
-                                // strings.
-                                dr[j] = "";
-                                continue;
+                                if (j >= vals.Length)
+                                {
+                                    // Rows shorter than the current column count are padded with empty
+                                    // strings.
+                                    dr[j] = "";
+                                    continue;
+                                }
+                                dr[j] = vals[j];
                             }
-                            dr[j] = vals[j];
+                            dt.Rows.Add(dr);
                         }
-                        dt.Rows.Add(dr);
                     }
+                    return dt;
                 }
-                return dt;
             }
             catch (Exception ex)
             {
@@ -351,37 +352,38 @@ namespace IEXplorer
             {
                 int maxColumn = 0;
                 DataTable dt = new DataTable();
-                StreamReader sr = new StreamReader(tmpFilePath, Encoding.Default);
-
-                String line;
-                while ((line = sr.ReadLine()) != null)
+                using (StreamReader sr = new StreamReader(tmpFilePath, Encoding.Default))
                 {
-                    string[] vals = line.Split(',');
+                    String line;
+                    while ((line = sr.ReadLine()) != null)
+                    {
+                        string[] vals = line.Split(',');
 
-                    if (vals.Length > maxColumn)
-                    {
-                        int columnIndex = 0;
-                        for (; maxColumn < vals.Length; maxColumn++)
+                        if (vals.Length > maxColumn)
                         {
-                            columnIndex = maxColumn + 1;
-                            DataColumn dc = new DataColumn(columnIndex.ToString());
-                            dt.Columns.Add(dc);
+                            int columnIndex = 0;
+                            for (; maxColumn < vals.Length; maxColumn++)
+                            {
+                                columnIndex = maxColumn + 1;
+                                DataColumn dc = new DataColumn(columnIndex.ToString());
+                                dt.Columns.Add(dc);
+                            }
+                            maxColumn = vals.Length;
                         }
-                        maxColumn = vals.Length;
-                    }
-                    DataRow dr = dt.NewRow();
-                    for (int j = 0; j < maxColumn; j++)
-                    {
-                        if (j >= vals.Length)
+                        DataRow dr = dt.NewRow();
+                        for (int j = 0; j < maxColumn; j++)
                         {
-                            dr[j] = "";
-                            continue;
+                            if (j >= vals.Length)
+                            {
+                                dr[j] = "";
+                                continue;
+                            }
+                            dr[j] = vals[j];
                         }
-                        dr[j] = vals[j];
+                        dt.Rows.Add(dr);
                     }
-                    dt.Rows.Add(dr);
+                    return dt;
                 }
-                return dt;
             }
             catch (Exception ex)
             {

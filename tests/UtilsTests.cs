@@ -40,8 +40,15 @@ namespace IEXplorer.Tests
             string csv = "IES-1,192.0.2.10\r\nIES-2,192.0.2.11";
             object[][] expected = { new object[] { "IES-1", "192.0.2.10" }, new object[] { "IES-2", "192.0.2.11" } };
 
-            Assert.Equal(expected, Rows(ReadEncoded(csv)));
-            Assert.Equal(expected, Rows(Utils.readCsvFile(TempFile(csv))));
+            string encoded = Path.GetTempFileName();
+            Utils.EncodeBase64WithFile(TempFile(csv), encoded);
+            Assert.Equal(expected, Rows(Utils.readEncodingBase64CsvFile(encoded)));
+            string plain = TempFile(csv);
+            Assert.Equal(expected, Rows(Utils.readCsvFile(plain)));
+
+            // Both files are let go once read, so they can be written again.
+            File.WriteAllText(encoded, "");
+            File.WriteAllText(plain, "");
         }
 
         [Fact]
