@@ -537,7 +537,7 @@ namespace IEXplorer
                 foreach (Process process in processes)
                 {
                     //Ignore the current process 
-                    if ((process.Id != current.Id) && (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == current.MainModule.FileName))
+                    if ((process.Id != current.Id) && (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName))
                     {
                         //Make sure that the process is running from the exe file. 
                         return process;
@@ -615,6 +615,10 @@ namespace IEXplorer
                 // Any failure, such as an unresolvable name or a null ip, counts as unreachable
                 // instead of being thrown.
                 return false;
+            }
+            finally
+            {
+                pingSender.Dispose();
             }
         }
     }
