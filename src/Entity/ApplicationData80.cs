@@ -48,7 +48,7 @@ namespace IEXplorer.Entity
 
             MemoryStream ms = new MemoryStream();
             bf.Serialize(ms, this);
-            ms.Seek(0, 0);
+            ms.Seek(0, SeekOrigin.Begin);
             ApplicationData80 app2 = (ApplicationData80)bf.Deserialize(ms);
 
             ms.Close();
@@ -72,16 +72,16 @@ namespace IEXplorer.Entity
         public static ApplicationData80 FromBytes(byte[] Buffer)
         {
             ApplicationData80 app = new ApplicationData80();
-            byte[] header = new byte[36];
-            byte[] appendedData80 = new byte[88];
-            if (Buffer != null && Buffer.Length >= 36)
+            byte[] header = new byte[Header.SIZE];
+            byte[] appendedData80 = new byte[AppendedData80.SIZE];
+            if (Buffer != null && Buffer.Length >= Header.SIZE)
             {
-                Array.Copy(Buffer, 0, header, 0, 36);
+                Array.Copy(Buffer, 0, header, 0, Header.SIZE);
                 app._Header = Header.FromBytes(header);
             }
             if (Buffer != null && Buffer.Length >= ApplicationData80.SIZE)
             {
-                Array.Copy(Buffer, 36, appendedData80, 0, 88);
+                Array.Copy(Buffer, Header.SIZE, appendedData80, 0, AppendedData80.SIZE);
                 app._AppendedData80 = AppendedData80.FromBytes(appendedData80);
             }
             return app;
