@@ -279,13 +279,11 @@ namespace IEXplorer
         // read encording base64 csv file
         public static DataTable readEncodingBase64CsvFile(string filepath)
         {
-            string tmpFilePath = filepath;
-
             try
             {
                 int maxColumn = 0;
                 DataTable dt = new DataTable();
-                using (StreamReader sr = new StreamReader(tmpFilePath, Encoding.Default))
+                using (StreamReader sr = new StreamReader(filepath, Encoding.Default))
                 {
                     String line;
                     if (!String.IsNullOrEmpty(line = sr.ReadLine()))
@@ -303,14 +301,12 @@ namespace IEXplorer
                             string[] vals = item.Split(',');
                             if (vals.Length > maxColumn)
                             {
-                                int columnIndex = 0;
                                 // Columns are named "1", "2", and so on. They are added whenever a
                                 // wider row appears, so rows added before that have DBNull in the new
                                 // columns, not "".
                                 for (; maxColumn < vals.Length; maxColumn++)
                                 {
-                                    columnIndex = maxColumn + 1;
-                                    DataColumn dc = new DataColumn(columnIndex.ToString());
+                                    DataColumn dc = new DataColumn((maxColumn + 1).ToString());
                                     dt.Columns.Add(dc);
                                 }
                                 maxColumn = vals.Length;
@@ -346,13 +342,11 @@ namespace IEXplorer
         // read csv file
         public static DataTable readCsvFile(String filepath)
         {
-            string tmpFilePath = filepath;
-
             try
             {
                 int maxColumn = 0;
                 DataTable dt = new DataTable();
-                using (StreamReader sr = new StreamReader(tmpFilePath, Encoding.Default))
+                using (StreamReader sr = new StreamReader(filepath, Encoding.Default))
                 {
                     String line;
                     while ((line = sr.ReadLine()) != null)
@@ -361,11 +355,9 @@ namespace IEXplorer
 
                         if (vals.Length > maxColumn)
                         {
-                            int columnIndex = 0;
                             for (; maxColumn < vals.Length; maxColumn++)
                             {
-                                columnIndex = maxColumn + 1;
-                                DataColumn dc = new DataColumn(columnIndex.ToString());
+                                DataColumn dc = new DataColumn((maxColumn + 1).ToString());
                                 dt.Columns.Add(dc);
                             }
                             maxColumn = vals.Length;
@@ -599,8 +591,7 @@ namespace IEXplorer
             options.DontFragment = true;
 
             // Create a buffer of data to be transmitted.
-            var data = "a";
-            byte[] buffer = System.Text.Encoding.ASCII.GetBytes(data);
+            byte[] buffer = System.Text.Encoding.ASCII.GetBytes("a");
 
 
             int intTimeout = 250;  // Wait 250 milliseconds.
