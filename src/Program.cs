@@ -17,7 +17,7 @@ namespace IEXplorer
 
         //Start value as 1 in order that if user restored the down-sized window, 
         //the window will still appear in normal size rather than be very small 
-        private const int WS_SHOWNORMAL = 1;
+        private const int SW_SHOWNORMAL = 1;
 
         //Window functions imported from User32.dll 
         [DllImport("User32.dll")]
@@ -58,7 +58,7 @@ namespace IEXplorer
         //Bring the already running instance to the front 
         public static void HandleRunningInstance(Process instance)
         {
-            ShowWindowAsync(instance.MainWindowHandle, WS_SHOWNORMAL);
+            ShowWindowAsync(instance.MainWindowHandle, SW_SHOWNORMAL);
             //Set the real instance to be the foreground window 
             SetForegroundWindow(instance.MainWindowHandle);
         }
